@@ -218,10 +218,14 @@ public class Belt : MonoBehaviour
 
     public void ShowMobileRadioMenu()
     {
+        mobileRadioMenu.SetActive(true);
+        closeRadioMenu.SetActive(true);
     }
 
     public void CloseMobileRadioMenu()
     {
+        mobileRadioMenu.SetActive(false);
+        closeRadioMenu.SetActive(false);
     }
 
     public void SetGlow(BeltElement element, bool value)

@@ -1,0 +1,7 @@
+public enum Cutscene_1_1_States
+{
+    Initialized,
+    Setup,
+    ArriveSuspectCar,
+    Exit
+}

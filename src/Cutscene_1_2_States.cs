@@ -1,0 +1,5 @@
+public enum Cutscene_1_2_States
+{
+    Initialized,
+    Setup
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Exhaust : MonoBehaviour
+{
+    public bool isTowed;
+}

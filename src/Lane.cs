@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Lane
+{
+    public Vector3 start;
+}

@@ -1,0 +1,6 @@
+public class ParkingSlot
+{
+    public bool isTowCarComing;
+    public bool isDriverInside;
+    public bool forceTicketsActivation;
+}

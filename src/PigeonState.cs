@@ -1,0 +1,12 @@
+public enum PigeonState
+{
+    None,
+    Idle,
+    Walking,
+    Cleaning,
+    Flying,
+    Following,
+    Landing,
+    Dying,
+    Dead
+}

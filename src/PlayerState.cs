@@ -1,0 +1,8 @@
+public enum PlayerState
+{
+    Idle,
+    Move,
+    FillOutTicket,
+    ShowSlotMenu,
+    Talk
+}

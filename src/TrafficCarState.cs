@@ -1,0 +1,5 @@
+public enum TrafficCarState
+{
+    None,
+    WaitForDriver
+}
