@@ -112,7 +112,11 @@ public class PrecinctScene
             Make("passerby_spawn_left", crowd.transform, -320, -60).transform,
             Make("passerby_spawn_right", crowd.transform, 320, -60).transform
         };
-        Crowd.PoliceSpawns = new[] { Make("police_spawn_door", crowd.transform, 150, -20).transform };
+        Crowd.PoliceSpawns = new[]
+        {
+            Make("police_spawn_door", crowd.transform, 150, -20).transform,
+            Make("police_spawn_car", crowd.transform, 180, -40).transform
+        };
 
         var console = Make("DebugConsole", null);
         Console = console.AddComponent<TextMeshProUGUI>();
