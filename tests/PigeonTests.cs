@@ -34,25 +34,28 @@ public class PigeonTests
     }
 
     [Fact]
-    public void AFlyingDroppingSplashesBelowAndFadesBackToThePool()
+    public void AFlyingPigeonsDroppingSplashesBelowAndFadesBackToThePool()
     {
         Harness.Load();
-        var poop = PoolManager.Pools["Animals"].Spawn("pigeonpoop");
-        poop.position = new Vector3(0, 150);
-        poop.GetComponent<PigeonPoop>().SendFlying(new Vector2(20, 0), -20);
+        Transform poop = null;
+        Assert.True(Harness.RunUntil(() => (poop = Object.FindObjectsOfType<PigeonPoop>().Select(p => p.transform).FirstOrDefault(p => p.localScale.y == 2)) != null, 120));
+        var appeared = Time.time;
         var sprite = poop.GetComponent<SpriteRenderer>();
+        Assert.Equal("Sidewalk Decors", sprite.sortingLayerName);
 
-        Harness.Run(3);
-        Assert.InRange(poop.position.y, -25, -20);
-        Assert.Equal(new Vector3(2, 1, 1), poop.localScale);
+        Assert.True(Harness.RunUntil(() => poop.localScale.x == 2, 10));
+        Assert.InRange(poop.position.y, -55, -5);
         Assert.Equal("Actors", sprite.sortingLayerName);
+        Harness.Run(0.1f);
         Assert.Equal(-(int)poop.position.y, sprite.sortingOrder);
+        var splash = poop.position;
+        var alpha = sprite.color.a;
+        Harness.Run(10);
+        Assert.Equal(splash, poop.position);
+        Assert.Equal(alpha - 0.3f, sprite.color.a, 2);
 
-        Harness.Run(7.1f);
-        Assert.Equal(0.7f, sprite.color.a, 3);
-        Assert.True(poop.gameObject.activeSelf);
-        Harness.Run(24);
-        Assert.False(poop.gameObject.activeSelf);
+        Assert.True(Harness.RunUntil(() => !poop.gameObject.activeSelf, 30));
+        Assert.InRange(Time.time - appeared, 33.5f, 34.5f);
         Assert.False(PoolManager.Pools["Animals"].IsSpawned(poop));
     }
 
