@@ -58,8 +58,7 @@ namespace UnityEngine
             {
                 if (due.repeat > 0) due.at += due.repeat;
                 else invokes.Remove(due);
-                if (due.owner == null) invokes.Remove(due);
-                else Call(due.owner, due.method);
+                Call(due.owner, due.method);
             }
             Input.mouseButtonPressed = false;
             foreach (var obj in pendingDestroys.ToArray()) DestroyNow(obj);
@@ -177,7 +176,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is Behaviour b && b.enabled && b.awoken && c.gameObject.activeInHierarchy && !(c is Transform))
+                if (c is Behaviour b && b.enabled && b.awoken && c.gameObject.activeInHierarchy)
                 {
                     Call(c, "OnDisable");
                 }

@@ -159,7 +159,7 @@ namespace UnityEngine
 
         internal bool done
         {
-            get { return stack.Count == 0 || !Engine.coroutines.Contains(this); }
+            get { return !Engine.coroutines.Contains(this); }
         }
 
         internal bool Waiting()
