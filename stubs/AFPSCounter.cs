@@ -60,10 +60,10 @@ namespace CodeStage.AdvancedFPSCounter
 
         internal void Read()
         {
-            long total = Environment.WorkingSet, managed = GC.GetTotalMemory(Precise);
+            long total = Environment.WorkingSet, managed = Math.Min(GC.GetTotalMemory(Precise), total);
             LastTotalValue = total / MB;
             LastMonoValue = MonoUsage ? managed / MB : 0;
-            LastAllocatedValue = Allocated ? Math.Max(0, total - GC.GetGCMemoryInfo().TotalCommittedBytes) / MB : 0;
+            LastAllocatedValue = Allocated ? Math.Max(0, total - Math.Max(managed, GC.GetGCMemoryInfo().TotalCommittedBytes)) / MB : 0;
         }
     }
 }

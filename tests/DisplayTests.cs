@@ -19,7 +19,8 @@ public class DisplayTests
         Assert.Equal("FPS: 0 AVG: 0", scene.Fps.textFPS.text);
         Harness.Run(1);
         Assert.Equal("FPS: 60 AVG: 60", scene.Fps.textFPS.text);
-        Assert.Matches(@"^MEM: [1-9]\d*MB of [1-9]\d*MB$", scene.Fps.textMemory.text);
+        var memory = System.Text.RegularExpressions.Regex.Match(scene.Fps.textMemory.text, @"^MEM: ([1-9]\d*)MB of ([1-9]\d*)MB$");
+        Assert.InRange(int.Parse(memory.Groups[1].Value), 1, int.Parse(memory.Groups[2].Value));
 
         ShowFPS.Enable = false;
         Harness.Run(0.1f);
