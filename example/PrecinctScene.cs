@@ -138,8 +138,29 @@ public class PrecinctScene
 
         Mike = PoolManager.Pools["People"].Spawn("mike");
         Mike.position = new Vector3(-100, -30);
-        Car = PoolManager.Pools["Cars"].Spawn("car");
+        Car = SpawnCar();
         Car.position = new Vector3(100, -30);
+    }
+
+    /// <summary>
+    /// Spawns a car from the "Cars" pool and hands it its own record and parking slot, as the
+    /// traffic manager would.
+    /// </summary>
+    public static Transform SpawnCar()
+    {
+        var car = PoolManager.Pools["Cars"].Spawn("car");
+        car.GetComponent<TrafficCar>().slot = new ParkingSlot { forceTicketsActivation = true };
+        car.GetComponent<Car>().info = new CarInfo
+        {
+            name = "car_01",
+            tires = "good",
+            lights = "good",
+            parkTime = 930,
+            paidTime = 1030,
+            reportRewards = new List<string> { "police:5", "money:20" },
+            reportPenalties = new List<string> { "police:-5", "people:-2" }
+        };
+        return car;
     }
 
     void BuildPools()
@@ -172,19 +193,7 @@ public class PrecinctScene
         var car = Prefab("car", typeof(SpriteRenderer));
         var component = car.AddComponent<Car>();
         component.animator = car.AddComponent<Animator>();
-        var trafficCar = car.AddComponent<TrafficCar>();
-        trafficCar.slot = new ParkingSlot { forceTicketsActivation = true };
-        trafficCar.isParked = true;
-        component.info = new CarInfo
-        {
-            name = "car_01",
-            tires = "good",
-            lights = "good",
-            parkTime = 930,
-            paidTime = 1030,
-            reportRewards = new List<string> { "police:5", "money:20" },
-            reportPenalties = new List<string> { "police:-5", "people:-2" }
-        };
+        car.AddComponent<TrafficCar>().isParked = true;
 
         var elements = Make("elements", car.transform);
         component.carElementsContainer = elements.transform;
@@ -217,6 +226,10 @@ public class PrecinctScene
         signals.SetActive(false);
 
         Make("exhaust", car.transform, -30, -5).AddComponent<Exhaust>();
+        var lights = Make("lights", car.transform);
+        lights.AddComponent<CarLights>();
+        var set = Make(component.lightsSetName, lights.transform);
+        foreach (var light in new[] { "FrontGood", "FrontBad", "RearGood", "RearBad" }) Make(light, set.transform);
         component.passengerSpawns = new List<GameObject>();
         return car;
     }
@@ -296,7 +309,6 @@ public class PrecinctScene
         Make("ricochets", first.transform).AddComponent<ParticleSystem>();
         var suspectCar = Make("suspect_car", first.transform);
         var car = suspectCar.AddComponent<Car>();
-        car.info = new CarInfo();
         car.gang = Make("gang", suspectCar.transform);
         car.gang.AddComponent<Animator>();
         Make("policeman", first.transform).AddComponent<Animator>();

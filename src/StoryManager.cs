@@ -28,7 +28,10 @@ public class StoryManager : MonoBehaviour
             switch (argument)
             {
                 case "cutscene:1_1":
-                    Instantiate(cutscene1_1Prefab).GetComponent<Cutscene_1_1>().ChangeState(Cutscene_1_1_States.Setup);
+                    var cutscene = Instantiate(cutscene1_1Prefab);
+                    // The suspect car gets its own record, as a car spawned from the pool does.
+                    cutscene.transform.GetComponentInChildren<Car>().info = new CarInfo();
+                    cutscene.GetComponent<Cutscene_1_1>().ChangeState(Cutscene_1_1_States.Setup);
                     break;
                 case "cutscene:1_2":
                     Instantiate(cutscene1_2Prefab).GetComponent<Cutscene_1_2>().ChangeState(Cutscene_1_2_States.Setup);

@@ -44,13 +44,29 @@ public class CarTests
         Globals.DumpFlags();
         Assert.Matches(@"Flags: .*m_report_car_success", Harness.Log.ToString());
 
-        Assert.Same(car.transform, PoolManager.Pools["Cars"].Spawn("car"));
+        Assert.Same(car.transform, PrecinctScene.SpawnCar());
         PoolManager.Pools["Cars"].Despawn(car.transform);
         Assert.Equal(police + 5, Globals.Police);
-        PoolManager.Pools["Cars"].Spawn("car");
+        PrecinctScene.SpawnCar();
         Assert.Equal(1, Shadows(car, "fwheel"));
         Assert.Equal(1, Shadows(car, "rwheel"));
         Assert.Single(car.GetComponentsInChildren<CarAutosort>());
+    }
+
+    [Fact]
+    public void EachCarFromThePoolHasItsOwnRecordSlotAndLights()
+    {
+        var first = Load(out _);
+        first.info.ticketed = true;
+        first.GetComponent<TrafficCar>().slot.isDriverInside = true;
+        var second = PrecinctScene.SpawnCar().GetComponent<Car>();
+        Assert.NotSame(first, second);
+        Assert.True(second.CanBeTicketed());
+        foreach (var car in new[] { first, second })
+        {
+            Assert.Same(car.transform.Find("lights/Set1/RearBad").gameObject, car.GetComponentInChildren<CarLights>().lightSets[car.lightsSetName].rearBad);
+        }
+        Assert.DoesNotContain("Error", Harness.Log.ToString());
     }
 
     [Fact]

@@ -35,6 +35,7 @@ public class CutsceneTests
         Assert.NotNull(car.gameObject.GetComponent<Car>());
         Assert.Equal(spawn, Object.FindObjectOfType<Cutscene_1_2>().transform.position);
         Assert.Contains("[Conversations] PlayerAvatar: Mike! Stay with me!", Harness.Log.ToString());
+        Assert.DoesNotContain("Error", Harness.Log.ToString());
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's base object: names, ids, destroy, instantiate and the
-// engine's null semantics for destroyed objects.
+// engine's null semantics for destroyed objects. As in Unity, Instantiate carries only fields of a
+// value type, a string, an engine object, or an array or List of those; the copy keeps its own
+// initial value of any other field.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,10 +123,17 @@ namespace UnityEngine
                 bool engineType = type.Namespace != null && (type.Namespace.StartsWith("UnityEngine") || type.Namespace == "TMPro");
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(System.NonSerializedAttribute)) || !(engineType || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    if (f.IsDefined(typeof(System.NonSerializedAttribute)) || !(engineType || f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Carried(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
+        }
+
+        static bool Carried(System.Type type)
+        {
+            if (type.IsArray) return Carried(type.GetElementType());
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Carried(type.GetGenericArguments()[0]);
+            return type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type);
         }
 
         static object Remap(object value, Dictionary<object, object> map)
