@@ -400,6 +400,10 @@ public class Car : MonoBehaviour
     {
         isSearched = false;
         isChecked = false;
+        isThiefTarget = false;
+        isTowed = false;
+        isReadyForTicket = false;
+        isReadyForTow = false;
 
         var exhaust = GetComponentInChildren<Exhaust>();
         if (exhaust != null)

@@ -68,11 +68,11 @@ public class MGTrunkPresets
         // widened.
         minMoves = Mathf.Clamp(minMoves, 2, 7); // Тут пока фиксированные значения, если будут новые пресеты нужно будет поменять
 
-        presets = presets.Where(x => x.Key.StartsWith(PRESET_PREFIX + minMoves.ToString())).ToDictionary(a => a.Key, a => a.Value);
+        var group = presets.Where(x => x.Key.StartsWith(PRESET_PREFIX + minMoves.ToString())).ToDictionary(a => a.Key, a => a.Value);
 
         // The index is drawn from 0..Count-1, so each group must be numbered from 0 without gaps,
         // or the lookup throws KeyNotFoundException.
-        string randomPreset = presets[PRESET_PREFIX + minMoves.ToString() + "_" + UnityEngine.Random.Range(0, presets.Count)];
+        string randomPreset = group[PRESET_PREFIX + minMoves.ToString() + "_" + UnityEngine.Random.Range(0, group.Count)];
 
         // Отделяем видимые элементы в пресете от пустых
         char[] presetChars = randomPreset.ToCharArray();

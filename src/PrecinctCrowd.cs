@@ -16,13 +16,14 @@ public class PrecinctCrowd : CrowdGenerator
 
     protected override Transform GetRandomSpawn(Transform relativeTo)
     {
-        // Redraws until a spawn lies more than 50 units from relativeTo; with a null relativeTo
-        // the first draw is used.
+        // Redraws until a spawn lies more than 50 units from relativeTo; with a null relativeTo,
+        // or where no spawn lies that far, the first draw is used.
         while (true)
         {
             var chosenSpawn = Globals.RandomElement(this._allSpawns);
                 
-            if (relativeTo == null || Vector3.Distance(chosenSpawn.transform.position, relativeTo.position) > 50.0f)
+            if (relativeTo == null || Vector3.Distance(chosenSpawn.transform.position, relativeTo.position) > 50.0f
+                || this._allSpawns.All(s => Vector3.Distance(s.position, relativeTo.position) <= 50.0f))
                 return chosenSpawn;
         }
     }

@@ -33,18 +33,19 @@ public class CarTests
         int police = Globals.Police, money = Globals.Money;
         car.info.wanted = true;
         car.isReported = true;
-        car.isSearched = car.isChecked = true;
+        car.isSearched = car.isChecked = car.isThiefTarget = car.isTowed = car.isReadyForTicket = car.isReadyForTow = true;
         car.GetComponentInChildren<Exhaust>().isTowed = true;
         PoolManager.Pools["Cars"].Despawn(car.transform);
         Assert.Equal(police + 5, Globals.Police);
         Assert.Equal(money + 20, Globals.Money);
-        Assert.False(car.isReported || car.isSearched || car.isChecked);
+        Assert.False(car.isReported || car.isSearched || car.isChecked || car.isThiefTarget || car.isTowed);
         Assert.False(car.GetComponentsInChildren<Exhaust>(true)[0].isTowed);
         Assert.Empty(scene.Camera.shadowOccluders);
         Globals.DumpFlags();
         Assert.Matches(@"Flags: .*m_report_car_success", Harness.Log.ToString());
 
         Assert.Same(car.transform, PrecinctScene.SpawnCar());
+        Assert.False(car.IsBlockedByPoliceman());
         PoolManager.Pools["Cars"].Despawn(car.transform);
         Assert.Equal(police + 5, Globals.Police);
         PrecinctScene.SpawnCar();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -45,5 +46,8 @@ public class CrowdTests
         Assert.DoesNotContain(door, picks);
         Assert.DoesNotContain(scene.Crowd.PoliceSpawns[1], picks);
         Assert.Equal(2, picks.Distinct().Count());
+
+        foreach (var spawn in scene.Crowd.PasserbySpawns.Concat(scene.Crowd.PoliceSpawns)) spawn.position = door.position;
+        Assert.True(Task.Run(() => getSpawn.Invoke(scene.Crowd, new object[] { door })).Wait(2000));
     }
 }

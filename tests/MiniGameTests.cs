@@ -51,9 +51,10 @@ public class MiniGameTests
         var scene = Harness.Load(7);
         scene.MiniGames.ShowMiniGame(MiniGamesManager.MiniGameName.MGTrunk);
 
+        var presets = new MGTrunkPresets();
         foreach (var (asked, group) in new[] { (0, 2), (10, 7), (4, 4) })
         {
-            var elements = new MGTrunkPresets().GetPresetElements(asked);
+            var elements = presets.GetPresetElements(asked);
             Assert.Equal(elements.OrderBy(e => e.elementId).Select(e => e.elementId), elements.Select(e => e.elementId));
             Assert.Contains(Presets(group), preset => elements.All(e =>
                 preset.IndexOf((char)('0' + e.elementId)) == (int)e.pos.y * 7 + (int)e.pos.x));
