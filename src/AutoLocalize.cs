@@ -20,6 +20,7 @@ public class AutoLocalize : MonoBehaviour
         {
             Debug.LogError("[Auto Localize] Text component not found. Object: " + name);
             this.enabled = false;
+            return;
         }
 
         stringID = stringID.Trim();

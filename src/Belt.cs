@@ -156,6 +156,7 @@ public class Belt : MonoBehaviour
                 Debug.LogErrorFormat("[Belt] Belt element not found: {0}", name);
                 // Pauses the editor so a missing element is noticed at once.
                 Debug.Break();
+                continue;
             }
 
             // Slot 0 is the element's own Button and slot 1 is its clickBtn. Either can be null,

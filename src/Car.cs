@@ -334,7 +334,7 @@ public class Car : MonoBehaviour
         if (animResetDelay != 0f)
         {
             yield return new WaitForSeconds(animResetDelay);
-            Invoke("ResetAnimation", animResetDelay);
+            ResetAnimation();
         }
     }
 

@@ -195,6 +195,7 @@ public class Cat : Animal<CatState>
         if (!this._approachingDestination)
         {
             this.currentState = CatState.GroundIdle;
+            return;
         }
 
         var xDisplacement = this._polyNavAgent.nextPoint.x - this.transform.position.x;

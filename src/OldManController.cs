@@ -84,6 +84,7 @@ public class OldManController : MonoBehaviour
         {
             Debug.LogWarning("[Old Man Controller] Old man prefab not found");
             GameObject.Destroy(this.gameObject);
+            this._queue.Clear();
             return;
         }
 
@@ -113,7 +114,7 @@ public class OldManController : MonoBehaviour
 
     void SetAnimation(string name)
     {
-        this._animator.Play(name);
+        if (this._animator != null) this._animator.Play(name);
     }
 
     private Queue<TimelineAction> _queue;

@@ -179,9 +179,9 @@ public class CarTests
         Assert.Equal("Idle", car.animator.CurrentStateName);
         Harness.Run(0.2f);
         Assert.Equal("Towed", car.animator.CurrentStateName);
-        Harness.Run(0.7f);
+        Harness.Run(0.3f);
         Assert.Equal("Towed", car.animator.CurrentStateName);
-        Harness.Run(0.4f);
+        Harness.Run(0.2f);
         Assert.Equal("Idle", car.animator.CurrentStateName);
     }
 
