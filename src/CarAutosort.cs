@@ -22,10 +22,10 @@ public class CarAutosort : MonoBehaviour
         }
 
         renderers = new Dictionary<SpriteRenderer, int>();
-        var spelz = GetComponentsInChildren<SpriteRenderer>(true);
-        foreach (var spel in spelz)
+        var sprites = GetComponentsInChildren<SpriteRenderer>(true);
+        foreach (var sprite in sprites)
         {
-            renderers[spel] = spel.sortingOrder;
+            renderers[sprite] = sprite.sortingOrder;
         }
     }
 
@@ -39,10 +39,9 @@ public class CarAutosort : MonoBehaviour
         {
             return;
         }
-        foreach (var spel in renderers)
+        foreach (var entry in renderers)
         {
-            var r = spel.Key;
-            r.sortingOrder = spel.Value;
+            entry.Key.sortingOrder = entry.Value;
         }
     }
 
@@ -61,10 +60,9 @@ public class CarAutosort : MonoBehaviour
         {
             // Turning off restores the recorded orders once.
             isOn = false;
-            foreach (var spel in renderers)
+            foreach (var entry in renderers)
             {
-                var r = spel.Key;
-                r.sortingOrder = spel.Value;
+                entry.Key.sortingOrder = entry.Value;
             }
         }
     }
