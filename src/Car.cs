@@ -113,7 +113,7 @@ public class Car : MonoBehaviour
     /// First throws if no CarWheels child is named "rwheel" or "fwheel", so both names must exist
     /// in the prefab.
     /// </summary>
-    private void AddBlowShadows()
+    private void AddWheelShadows()
     {
         wheels = gameObject.transform.GetComponentsInChildren<CarWheels>();
         rearWheelObj = wheels.First(w => w.gameObject.name == "rwheel").gameObject;
@@ -280,7 +280,7 @@ public class Car : MonoBehaviour
     public void OpenCloseAnimation(float delay = 0)
     {
         animator.Play(animations[Animations.Open], -1, 0.0f);  // force to first frame of animation
-        Sounds.PostEvent("Play_Car_Door_Open", base.gameObject);
+        Sounds.PostEvent("Play_Car_Door_Open", gameObject);
         if (delay != 0f)
         {
             // Invoke looks the method up by name, so renaming CloseAnimation silently stops the
@@ -292,7 +292,7 @@ public class Car : MonoBehaviour
     void CloseAnimation()
     {
         animator.Play(animations[Animations.Idle]);
-        Sounds.PostEvent("Play_Car_Door_Close", base.gameObject);
+        Sounds.PostEvent("Play_Car_Door_Close", gameObject);
     }
 
     public void SetSignals(bool value)
@@ -351,7 +351,7 @@ public class Car : MonoBehaviour
     {
         if (!shadowsAdded)
         {
-            AddBlowShadows();
+            AddWheelShadows();
 
             autosort = gameObject.GetComponent<CarAutosort>();
             if (autosort == null)
@@ -382,13 +382,13 @@ public class Car : MonoBehaviour
 
         // Only sprites tagged CarBody become shadow occluders; OnDespawned removes them with the
         // same query.
-        var spels = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        for (int i = 0; i < spels.Count(); ++i)
+        var sprites = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        for (int i = 0; i < sprites.Length; ++i)
         {
-            var sp = spels[i];
-            if (sp.tag == "CarBody")
+            var sprite = sprites[i];
+            if (sprite.tag == "CarBody")
             {
-                Game.Instance.gameCamera.AddShadowOccluder(sp.gameObject);
+                Game.Instance.gameCamera.AddShadowOccluder(sprite.gameObject);
             }
         }
     }
@@ -429,13 +429,13 @@ public class Car : MonoBehaviour
             isReported = false;
         }
 
-        var spels = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        for (int i = 0; i < spels.Count(); ++i)
+        var sprites = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        for (int i = 0; i < sprites.Length; ++i)
         {
-            var sp = spels[i];
-            if (sp.tag == "CarBody")
+            var sprite = sprites[i];
+            if (sprite.tag == "CarBody")
             {
-                Game.Instance.gameCamera.RemoveShadowOccluder(sp.gameObject);
+                Game.Instance.gameCamera.RemoveShadowOccluder(sprite.gameObject);
             }
         }
 
