@@ -257,9 +257,7 @@ public class Pigeon : Animal<PigeonState>
             }
         }
 
-        var lpc = this._leader.IsGrounded;
-
-        if (lpc)
+        if (this._leader.IsGrounded)
         {
             this.currentState = PigeonState.Landing;
         }
@@ -331,8 +329,7 @@ public class Pigeon : Animal<PigeonState>
 
             if (!IsGrounded)
             {
-                var ap = poop.GetComponent<PigeonPoop>();
-                ap.SendFlying(this._velocity, Random.Range(-50.0f, -5.0f));
+                poop.GetComponent<PigeonPoop>().SendFlying(this._velocity, Random.Range(-50.0f, -5.0f));
             }
         }
     }
