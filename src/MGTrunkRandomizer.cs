@@ -43,17 +43,17 @@ public class MGTrunkRandomizer
     {
         // Marks are only written, never cleared, so the grid holds every element passed in since
         // construction.
-        foreach (MGTrunkElement ep in currentElements)
+        foreach (MGTrunkElement element in currentElements)
         {
-            Debug.Log(ep.name + " " + ep.elementWidthInCells + " " + ep.elementHeightInCells + " " + ep.currentSnapPoint.column + " " + ep.currentSnapPoint.row);
+            Debug.Log(element.name + " " + element.elementWidthInCells + " " + element.elementHeightInCells + " " + element.currentSnapPoint.column + " " + element.currentSnapPoint.row);
             // Each element covers width by height cells from its snap point. In shared cells a
             // later element overwrites an earlier id, and an element reaching past the grid edge
             // throws IndexOutOfRangeException.
-            for (int i = 0; i < ep.elementWidthInCells; i++)
+            for (int i = 0; i < element.elementWidthInCells; i++)
             {
-                for (int j = 0; j < ep.elementHeightInCells; j++)
+                for (int j = 0; j < element.elementHeightInCells; j++)
                 {
-                    grid[ep.currentSnapPoint.column + i, ep.currentSnapPoint.row + j] = ep.id;
+                    grid[element.currentSnapPoint.column + i, element.currentSnapPoint.row + j] = element.id;
                 }
             }
         }
