@@ -42,7 +42,7 @@ public class MiniGamesManager : MonoBehaviour {
 	}
 
 	void InitMGTrunk(){
-		GameObject go = Instantiate (MGTrunkPrefab) as GameObject;
+		GameObject go = Instantiate (MGTrunkPrefab);
 		go.transform.SetParent (transform);
 		RectTransform rect = go.GetComponent<RectTransform> ();
 		// SetParent keeps the world position, so the anchored position and scale are reset
